@@ -1,2 +1,2 @@
-// Stand-in for the EmitToolbox package, which no registry serves; the files use none of it.
+// Empty stand-in for EmitToolbox, which no registry serves.
 namespace EmitToolbox.Utilities { }

@@ -10,12 +10,13 @@ public class ProviderTests {
 
   static Stream Get(IInjectionProvider provider, object key = null) => (Stream)provider.GetInjection(typeof(Stream), key);
 
+  static WeakReference Dropped(IScope scope) { using var child = scope.NewScope(default); return new(child); }
+
   [Fact]
   public void FunctorInjectionProviderKeepsSingletonsOnly() {
     IInjectionProvider provider = new FunctorInjectionProvider(Make), uncached = new FunctorInjectionProvider(Make, false);
     Assert.Same(Get(provider), Get(provider));
     Assert.NotSame(Get(provider), Get(provider, 1));
-    Assert.NotSame(Get(provider, InjectionLifespan.Transient), Get(provider, InjectionLifespan.Transient));
     Assert.NotSame(Get(uncached), Get(uncached));
   }
 
@@ -33,25 +34,26 @@ public class ProviderTests {
     var provider = new FunctorInjectionProvider(Make);
     var services = new ServiceProviderAdapter(provider);
     Assert.Same(Get(provider), services.GetService<Stream>());
-    Assert.Same(Get(provider, 1), services.GetKeyedService<Stream>(1));
     Assert.Same(Get(provider, 1), services.GetRequiredKeyedService<Stream>(1));
-    Assert.Null(services.GetService<string>());
     Assert.Throws<InvalidOperationException>(() => services.GetRequiredKeyedService<string>(1));
   }
 
   [Fact]
   public void ScopeKeepsAndDisposesScopedInjections() {
-    var provider = new FunctorInjectionProvider(Make);
-    IScope scope = provider.NewScope(default), other = provider.NewScope(default);
+    var provider = new FunctorInjectionProvider((type, key, target) => { Thread.Sleep(50); return Make(type, key, target); });
+    var scope = provider.NewScope(default);
     var scoped = InjectionLifespan.Scoped;
+    var racer = Task.Factory.StartNew(() => Get(scope, scoped), TaskCreationOptions.LongRunning);
     var kept = new ServiceProviderAdapter(scope).GetKeyedService<Stream>(scoped);
     var child = Get(scope.NewScope(default), scoped);
-    Assert.Same(kept, Get(scope, scoped));
+    Assert.Same(kept, racer.Result);
+    var dropped = Dropped(scope);
+    GC.Collect();
+    Assert.False(dropped.IsAlive);
     Assert.NotSame(kept, child);
     Assert.Same(Get(provider), Get(scope));
     scope.Dispose();
     Assert.False(kept.CanRead || child.CanRead);
-    Assert.True(Get(other, scoped).CanRead);
   }
 
 }

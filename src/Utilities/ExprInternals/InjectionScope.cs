@@ -10,12 +10,14 @@ namespace InjectionExpert.Utilities.ExprInternals {
 
     private readonly IInjectionProvider _provider;
 
+    private InjectionScope? _parent;
+
     private readonly ConcurrentKeyedDictionary<Type, object, object> _instances = new();
 
     private InjectionScope(IInjectionProvider provider) => _provider = provider;
 
     public static IScope New(IInjectionProvider provider, InjectionScope? parent, InjectionTarget target) {
-      var scope = new InjectionScope(provider);
+      var scope = new InjectionScope(provider) { _parent = parent };
       parent?._instances.SetValue(typeof(InjectionScope), scope, scope);
       return scope;
     }
@@ -24,21 +26,26 @@ namespace InjectionExpert.Utilities.ExprInternals {
 
       var index = key ?? InjectionContainer.NullKey.Value;
 
-      if (_instances.TryGetValue(type, index, out var instance))
-        return (instance, InjectionLifespan.Scoped);
+      lock (_instances) {
 
-      var provided = _provider.GetInjection(type, key, target);
+        if (_instances.TryGetValue(type, index, out var instance))
+          return (instance, InjectionLifespan.Scoped);
 
-      if (provided?.Lifespan == InjectionLifespan.Scoped)
-        _instances.SetValue(type, index, provided.Value.Instance);
+        var provided = _provider.GetInjection(type, key, target);
 
-      return provided;
+        if (provided?.Lifespan == InjectionLifespan.Scoped)
+          _instances.SetValue(type, index, provided.Value.Instance);
+
+        return provided;
+
+      }
 
     }
 
     public IScope NewScope(InjectionTarget target) => New(_provider, this, target);
 
     public void Dispose() {
+      _parent?._instances.TryRemove((typeof(InjectionScope), this), out _);
       foreach (var instance in _instances.Values)
         (instance as IDisposable)?.Dispose();
     }
